@@ -1,0 +1,16 @@
+namespace zenderix.unity3d
+{
+    public class TortaDorTokenData
+    {
+        public eResultInfo m_eErrorCode = 0;
+        public string m_strErrorInfo;
+
+        public string m_strChannel;
+        public string m_strOpenID;
+        public string m_strTortaDorOpenID;
+        public string m_strTortaDorToken;
+        public string m_strTime;
+        public string m_strKeyIndex;
+        public string m_ezbindNum;
+    };
+}
