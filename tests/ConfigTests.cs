@@ -102,15 +102,17 @@ public class ConfigTests
     }
 
     [Fact]
-    public void HttpAnswersMinusOneWhenNothingListens()
+    public void HttpAnswersMinusOneWhenNothingListensOrOnFailure()
     {
-        TcpListener tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        int nPort = ((IPEndPoint)tcp.LocalEndpoint).Port;
-        tcp.Stop();
         string strText = null;
         SdkHost.Start(RuntimePlatform.Android, "", "google");
-        ZendeRixTools.Instance.StartWWWW("http://127.0.0.1:" + nPort + "/login?", str => strText = str);
+        ZendeRixTools.Instance.StartWWWW(SdkHost.m_strDeadHttps + "/login?", str => strText = str);
+        SdkHost.RunUntil(() => strText != null);
+        Assert.Equal("-1", strText);
+
+        //and on a non-success status
+        strText = null;
+        ZendeRixTools.Instance.StartWWWW(SdkHost.m_strHttps + "/nothing?", str => strText = str);
         SdkHost.RunUntil(() => strText != null);
         Assert.Equal("-1", strText);
     }
