@@ -83,7 +83,7 @@ public class ConfigTests
     [Fact]
     public void GameDataEncryptsAndDecryptsInPlace()
     {
-        Application.streamingAssetsPath = Directory.CreateTempSubdirectory().FullName;
+        Application.streamingAssetsPath = SdkHost.m_strAssets;
         string strPath = Application.streamingAssetsPath + "/GameData.cf";
         byte[] plain = Encoding.UTF8.GetBytes(SdkHost.Entry("google"));
         File.WriteAllBytes(strPath, plain);

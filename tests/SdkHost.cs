@@ -21,6 +21,7 @@ static class SdkHost
     //Https_Debug is the server; Https (used when not in debug) is a port where nothing listens
     public static string m_strHttps = "http://127.0.0.1:" + m_server.m_nHttpPort;
     public static string m_strDeadHttps = DeadHttps();
+    public static string m_strAssets = Directory.CreateTempSubdirectory().FullName;
 
     static string DeadHttps()
     {
@@ -49,7 +50,7 @@ static class SdkHost
         PlayerPrefs.SetString("BELNELIO_GusetID", "");
         AndroidJavaObject.m_listCall.Clear();
         Application.platform = platform;
-        Application.streamingAssetsPath = Directory.CreateTempSubdirectory().FullName;
+        Application.streamingAssetsPath = m_strAssets;
         File.WriteAllText(Application.streamingAssetsPath + "/GameData.cf", "{\"BELNELIO\":[" + string.Join(",", Array.ConvertAll(arrType, Entry)) + "]}");
         BELNELIOEncrypte.EncrypteGameData();
         BELNELIOMgr.Instance.InitBELNELIO(true);
