@@ -35,8 +35,15 @@ public class PayTests
         Assert.Equal(eResultInfo.Result_Fail, SdkHost.Pay(mgr, "gem60", "1;1;receipt").m_eErrorCode);
         //success without verify
         Assert.Equal(eResultInfo.Result_Success, SdkHost.Pay(mgr, "gem60", "1;2").m_eErrorCode);
-        //not in debug: the release server, where nothing listens
+        //the order made, then the verify finds no server (the release one, where nothing listens)
+        TortaDorPayData pay = null;
+        mgr.Pay("gem60", new Dictionary<ePayInfo, string>(), data => pay = data);
+        SdkHost.RunUntil(() => m_listCall[^1].Contains(".Pay("));
         BELNELIOEncrypte.SetIsShowDebugLog(false);
+        SdkHost.Send("PayCallBack", "1;1;receipt;gem60;serial3");
+        SdkHost.RunUntil(() => pay != null);
+        Assert.Equal(eResultInfo.Result_SDK_Timeout, pay.m_eErrorCode);
+        //no server for the order
         Assert.Equal(eResultInfo.Result_Create_Order_Fail, SdkHost.Pay(mgr, "gem60", null).m_eErrorCode);
     }
 

@@ -500,10 +500,10 @@ BELNELIO m_BELNELIO = null;
                 info.m_strErrorInfo = ZendeRixTools.isJsonDataContainskey(jsonData, "result") ? jsonData["result"].ToString() : "faield";
                 BELNELIOEncrypte.DebugLog("ZendeRix:支付失败" + strPayJson);
               }
-              if (this.m_onPay == null)
-                return;
-              this.m_onPay(info);
             }
+            if (this.m_onPay == null)
+              return;
+            this.m_onPay(info);
           }));
         }
       }
