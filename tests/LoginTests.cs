@@ -20,8 +20,9 @@ public class LoginTests
 
         login = SdkHost.Login(mgr, BELNELIOParam.m_strDebug, null, "dbg1");
         Assert.Equal((eResultInfo.Result_Success, "5", "dbg1"), (login.m_eErrorCode, login.m_strChannel, login.m_strOpenID));
-        Assert.Equal(SdkHost.ServerLogin("dbg1").GetProperty("ez_openid").GetString(), login.m_strTortaDorOpenID);
-        Assert.Equal(SdkHost.ServerLogin("dbg1").GetProperty("ez_token").GetString(), login.m_strTortaDorToken);
+        System.Text.Json.JsonElement server = SdkHost.ServerLogin("dbg1");
+        Assert.Equal(server.GetProperty("ez_openid").GetString(), login.m_strTortaDorOpenID);
+        Assert.Equal(server.GetProperty("ez_token").GetString(), login.m_strTortaDorToken);
         Assert.Equal(BELNELIOParam.m_strDebug, PlayerPrefs.GetString("BELNELIO_LoginType"));
     }
 
