@@ -19,12 +19,23 @@ public class ConfigTests
         Assert.Equal("facebook-game", mgr.GetBELNELIOAppID());
         mgr.GetDeviceID();
         Assert.Equal("com.facebook.MainActivity.GetDeviceID()", AndroidJavaObject.m_listCall[^1]);
+        //remembered guest (3) with no guest entry: the first channel
+        Assert.Equal("google-game", SdkHost.Start(RuntimePlatform.Android, "3", "google").GetBELNELIOAppID());
+        //a plain GameData.cf, read as it is
+        UnityEngine.Object.Destroy(GameObject.Find("ZendeRixRoot"));
+        File.WriteAllText(Application.streamingAssetsPath + "/GameData.cf", "{\"BELNELIO\":[" + SdkHost.Entry("google") + "]}");
+        BELNELIOMgr.Instance.InitBELNELIO(true, false);
+        Assert.Equal("google-game", BELNELIOMgr.Instance.GetBELNELIOAppID());
 
         //a first entry of type debug: BELNELIODebug, whose device id is the kept guest id
         mgr = SdkHost.Start(RuntimePlatform.WindowsEditor, "", "debug", "google");
         string strDeviceID = mgr.GetDeviceID();
         Assert.True(Guid.TryParse(strDeviceID, out _));
         Assert.Equal(strDeviceID, mgr.GetDeviceID());
+        //a platform with no branch of its own (iOS) gets a new id too
+        PlayerPrefs.SetString("BELNELIO_GusetID", "");
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        Assert.True(Guid.TryParse(mgr.GetDeviceID(), out _));
         Assert.Empty(AndroidJavaObject.m_listCall);
     }
 

@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using zenderix.unity3d;
@@ -50,6 +54,21 @@ public class LoginTests
         //not in debug: the release server, where nothing listens
         BELNELIOEncrypte.SetIsShowDebugLog(false);
         Assert.Equal(eResultInfo.Result_SDK_Timeout, SdkHost.Login(mgr, "6", "1;1;gp1;tok;;6").m_eErrorCode);
+
+        //a page that is no JSON (a network's sign-in portal) is a server failure, not a success
+        TcpListener portal = new TcpListener(IPAddress.Loopback, 0);
+        portal.Start();
+        new Thread(() =>
+        {
+            using TcpClient client = portal.AcceptTcpClient();
+            client.GetStream().Read(new byte[4096]);
+            client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 6\r\nConnection: close\r\n\r\n<html>"));
+        }).Start();
+        string strHttps = SdkHost.m_strHttps;
+        SdkHost.m_strHttps = "http://127.0.0.1:" + ((IPEndPoint)portal.LocalEndpoint).Port;
+        mgr = SdkHost.Start(RuntimePlatform.Android, "", "google");
+        SdkHost.m_strHttps = strHttps;
+        Assert.Equal(eResultInfo.Result_SDK_Server_Fail, SdkHost.Login(mgr, "6", "1;1;gp1;tok;;6").m_eErrorCode);
     }
 
     [Fact]

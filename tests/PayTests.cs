@@ -45,6 +45,9 @@ public class PayTests
         Assert.Equal(eResultInfo.Result_SDK_Timeout, pay.m_eErrorCode);
         //no server for the order
         Assert.Equal(eResultInfo.Result_Create_Order_Fail, SdkHost.Pay(mgr, "gem60", null).m_eErrorCode);
+        //an order refused (an unknown product)
+        BELNELIOEncrypte.SetIsShowDebugLog(true);
+        Assert.Equal(eResultInfo.Result_Create_Order_Fail, SdkHost.Pay(mgr, "gem0", null).m_eErrorCode);
     }
 
     [Fact]

@@ -103,7 +103,7 @@ namespace zenderix.unity3d
 
         #region GameData 数据
         Dictionary<GameDataConfig,string > m_DictGameData  = new Dictionary<GameDataConfig, string>(); 
-        string m_strGameDataConfig = "";
+        string m_strGameDataConfig = null;
         List<GameData> m_listBELNELIOGameDate = new List<GameData>();
         #endregion
 
@@ -182,7 +182,9 @@ namespace zenderix.unity3d
 
             string strPath = Application.streamingAssetsPath + "/GameData.cf";
             byte[] bytes = ReadFile (strPath);
-            bytes = BELNELIOEncrypte.Decrypte (bytes, 4);
+            if (isEntryConfig) {
+                bytes = BELNELIOEncrypte.Decrypte (bytes, 4);
+            }
             string strJson = Encoding.UTF8.GetString (bytes);
 
             BELNELIOEncrypte.DebugLog ("ZendeRix:GameData.cf:" + strJson);
@@ -447,6 +449,8 @@ namespace zenderix.unity3d
                     || Application.platform == RuntimePlatform.OSXEditor
                     || Application.platform == RuntimePlatform.WindowsEditor
                     || Application.platform == RuntimePlatform.WindowsPlayer) {
+                    strUUID = System.Guid.NewGuid().ToString();
+                } else {
                     strUUID = System.Guid.NewGuid().ToString();
                 }
                 SetGuestLoginIDByGuid(strUUID);

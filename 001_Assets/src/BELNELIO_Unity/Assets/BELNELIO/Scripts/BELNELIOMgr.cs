@@ -301,6 +301,8 @@ BELNELIO m_BELNELIO = null;
             }
             catch (Exception ex)
             {
+              info.m_eErrorCode = eResultInfo.Result_SDK_Server_Fail;
+              BindInfo.m_eErrorCode = eResultInfo.Result_SDK_Server_Fail;
               Debug.LogError((object) ("ZendeRix:登录异常" + strJsonData + " 异常信息: " + ex.ToString()));
             }
           }
@@ -729,10 +731,13 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
             this.m_BELNELIO.PayFinishSuc(strProductID, "");
             BELNELIOEncrypte.DebugLog("ZendeRix:没找到该商品的配表ID，直接消耗");
           }
+          else
+            cb.Invoke(strOrder,strSevParam,strMoney);
         }
         else
         {
           BELNELIOEncrypte.DebugLog("ZendeRix:服务器创建订单失败:" + PayOrder);
+          cb.Invoke(strOrder,strSevParam,strMoney);
         }
       }
     }));
