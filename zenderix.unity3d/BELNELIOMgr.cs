@@ -130,11 +130,11 @@ BELNELIO m_BELNELIO = null;
 
   private void LoginCallBack(string strInfo)
   {
-    string[] _rstr = strInfo.Split(';');
-    BELNELIOEncrypte.DebugLog("strLogin长度：" + (object) _rstr.Length);
+    string[] strArray = strInfo.Split(';');
+    BELNELIOEncrypte.DebugLog("strLogin长度：" + (object) strArray.Length);
     TortaDorTokenData info = new TortaDorTokenData();
     BELNELIOBindAccount BindInfo = new BELNELIOBindAccount();
-    if (_rstr[0] == "0")
+    if (strArray[0] == "0")
     {
       if (this.m_onLogin != null && this.m_eHttpCallBack == HttpType.m_nLogin)
       {
@@ -155,9 +155,9 @@ BELNELIO m_BELNELIO = null;
     }
     else
     {
-      if (!(_rstr[0] == "1"))
+      if (!(strArray[0] == "1"))
         return;
-      if (_rstr.Length < 3)
+      if (strArray.Length < 3)
       {
         if (this.m_eHttpCallBack == HttpType.m_nLogin)
         {
@@ -178,19 +178,19 @@ BELNELIO m_BELNELIO = null;
       }
       else
       {
-        string str3 = "";
-        string str4 = "";
-        string str5 = "";
+        string strToken = "";
+        string strParam = "";
+        string strEzToken = "";
         string strLoginType = this.m_strLoginType;
-        string str6 = _rstr[1];
-        string str7 = _rstr[2];
-        if (_rstr.Length > 3)
-          str3 = _rstr[3];
-        if (_rstr.Length > 4)
-          str4 = _rstr[4];
-        if (_rstr.Length > 5)
+        string strVer = strArray[1];
+        string strOpenID = strArray[2];
+        if (strArray.Length > 3)
+          strToken = strArray[3];
+        if (strArray.Length > 4)
+          strParam = strArray[4];
+        if (strArray.Length > 5)
         {
-          this.m_strLoginType = _rstr[5];
+          this.m_strLoginType = strArray[5];
           this.m_strPlayerLoginType = ZendeRixTools.Instance.GetPlayerFinishChooseLogin(this.m_strLoginType);
           BELNELIOEncrypte.DebugLog("ZendeRix:登录类型" + this.m_strPlayerLoginType);
           string loginType = BELNELIOPlatform.Instance.GetGameDataKeyByLoginType(this.m_strPlayerLoginType);
@@ -202,24 +202,24 @@ BELNELIO m_BELNELIO = null;
           BELNELIOEncrypte.DebugLog("ZendeRix:LoginChannelID2:" + sdkGameDataInfoByType.LoginChannelID);
           BELNELIOEncrypte.DebugLog("ZendeRix:type2:" + sdkGameDataInfoByType.type);
         }
-        this.m_strSDKVer = str6;
+        this.m_strSDKVer = strVer;
         if (this.m_eHttpCallBack == HttpType.m_nLogin)
-          this.m_strToken = str3;
+          this.m_strToken = strToken;
         if (this.m_eHttpCallBack == HttpType.m_nBind || this.m_eHttpCallBack == HttpType.m_unBind)
-          str5 = this.m_strEzToken;
+          strEzToken = this.m_strEzToken;
         ZendeRixTools.Instance.CleanTokenStructData();
         ZendeRixTools.Instance.UpdateGameDataInfoToken("appid", ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eGameID));
         ZendeRixTools.Instance.UpdateGameDataInfoToken("channel", ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eLoginChannel));
-        ZendeRixTools.Instance.UpdateGameDataInfoToken("ver", str6);
-        ZendeRixTools.Instance.UpdateGameDataInfoToken("openid", str7);
-        ZendeRixTools.Instance.UpdateGameDataInfoToken("ez_token", str5);
-        ZendeRixTools.Instance.UpdateGameDataInfoToken("token", str3);
+        ZendeRixTools.Instance.UpdateGameDataInfoToken("ver", strVer);
+        ZendeRixTools.Instance.UpdateGameDataInfoToken("openid", strOpenID);
+        ZendeRixTools.Instance.UpdateGameDataInfoToken("ez_token", strEzToken);
+        ZendeRixTools.Instance.UpdateGameDataInfoToken("token", strToken);
         ZendeRixTools.Instance.UpdateGameDataInfoToken("uuid", this.m_strUUID);
         ZendeRixTools.Instance.UpdateGameDataInfoToken("channel_label", ZendeRixTools.Instance.GetBELNELIOChannelLabelKey());
-        ZendeRixTools.Instance.UpdateGameDataInfoToken("param", str4);
+        ZendeRixTools.Instance.UpdateGameDataInfoToken("param", strParam);
         BELNELIOEncrypte.DebugLog("ZendeRix:绑定当前的Token");
-        string hhtpOrder = ZendeRixTools.Instance.GetCurHttpInfoByType(this.m_eHttpCallBack);
-        ZendeRixTools.Instance.StartWWWW(hhtpOrder, (ZendeRixTools.ReadWWW) (strJsonData =>
+        string strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(this.m_eHttpCallBack);
+        ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW) (strJsonData =>
         {
           if (this.m_eHttpCallBack == HttpType.m_nBind)
           {
@@ -359,39 +359,39 @@ BELNELIO m_BELNELIO = null;
     string[] strArray = strRestoreInfo.Split(';');
 
     string strProductID="";
-    string str="" ;
+    string strSerNumber="" ;
 
     // strArray[0] 商品ID
     //  strArray[1] 交易流水号
     if (strArray.Length >= 2)
     {
       strProductID = strArray[0];
-      str = strArray[1];
+      strSerNumber = strArray[1];
     }
     else if (strArray.Length >= 1)
     {
       strProductID = strArray[0];
     }
-    bool flag = false;
+    bool isGoogle = false;
     List<string>list= ZendeRixTools.Instance.GetBELNELIOChannelLabel();
     for (int index = 0; index < list.Count; ++index)
     {
 
       if (list[index] == BELNELIOPlatform.Instance.GetPlatfromName(ePlatformChannel.google))
       {
-        flag = true;
+        isGoogle = true;
         break;
       }
     }
-    if (flag)
+    if (isGoogle)
     {
-     BELNELIOEncrypte.DebugLog("google重购：" + strProductID + ";" + str);
-     this.m_strOrderID = str;
+     BELNELIOEncrypte.DebugLog("google重购：" + strProductID + ";" + strSerNumber);
+     this.m_strOrderID = strSerNumber;
      this.m_BELNELIO.RestoreProductID(strProductID);
     }
     else
     {
-      GetPayOrderByProduct(strProductID,true,"","",(strOrder,strServParam,strMonery)=>{
+      GetPayOrderByProduct(strProductID,true,"","",(strOrder,strServParam,strMoney)=>{
         if (string.IsNullOrEmpty(strOrder))
         {
           BELNELIOEncrypte.DebugLog("ZendeRix:重购--创建订单号失败");
@@ -471,8 +471,8 @@ BELNELIO m_BELNELIO = null;
           ZendeRixTools.Instance.UpdateGameDataInfoToken("openid", this.m_strOpenID);
           ZendeRixTools.Instance.UpdateGameDataInfoToken("order_id", this.m_strOrderID);
           ZendeRixTools.Instance.UpdateGameDataInfoToken("param", data);
-          string hhtpOrder = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_nPayInfo);
-          ZendeRixTools.Instance.StartWWWW(hhtpOrder, (ZendeRixTools.ReadWWW) (strPayJson =>
+          string strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_nPayInfo);
+          ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW) (strPayJson =>
           {
             if (strPayJson == "-1")
             {
@@ -483,15 +483,15 @@ BELNELIO m_BELNELIO = null;
             else
             {
               JsonData jsonData = JsonMapper.ToObject(strPayJson);
-              bool flag = ZendeRixTools.isJsonDataContainskey(jsonData, "result");
-              if (flag && jsonData["result"].ToString() == "success")
+              bool isResult = ZendeRixTools.isJsonDataContainskey(jsonData, "result");
+              if (isResult && jsonData["result"].ToString() == "success")
               {
                 this.m_BELNELIO.PayFinishSuc(strProductID, strSerNumber);
                 info.m_eErrorCode = eResultInfo.Result_Success;
                 info.m_strOrderID = ZendeRixTools.isJsonDataContainskey(jsonData, "order_id") ? jsonData["order_id"].ToString() : "";
                 BELNELIOEncrypte.DebugLog("ZendeRix:支付成功消耗这个单：" + strProductID);
               }
-              else if (flag && (jsonData["result"].ToString() == "order is used" || jsonData["result"].ToString() == "product_id error"))
+              else if (isResult && (jsonData["result"].ToString() == "order is used" || jsonData["result"].ToString() == "product_id error"))
               {
                 this.m_BELNELIO.PayFinishSuc(strProductID, strSerNumber);
               }
@@ -611,9 +611,9 @@ BELNELIO m_BELNELIO = null;
   }
 
 private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> cb)  {
-   string hhtpOrder = "";
+   string strUrl = "";
    string strInfo="";
-   bool iSProductList=false;
+   bool isProductList=false;
     ZendeRixTools.Instance.CleanTokenStructData();
     ZendeRixTools.Instance.UpdateGameDataInfoToken("appid", ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eGameID));
     ZendeRixTools.Instance.UpdateGameDataInfoToken("loginchannel", ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eLoginChannel));
@@ -626,22 +626,22 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
       if (listBELNELIOChannelLabel[i] == BELNELIOPlatform.Instance.GetPlatfromName(ePlatformChannel.yyb))
       {
 
-      iSProductList=true;
-      hhtpOrder = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_productlist);
+      isProductList=true;
+      strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_productlist);
       break;
       }
       else if (listBELNELIOChannelLabel[i] == BELNELIOPlatform.Instance.GetPlatfromName(ePlatformChannel.google)||listBELNELIOChannelLabel[i] == BELNELIOPlatform.Instance.GetPlatfromName(ePlatformChannel.gamecenter))
       {
-        iSProductList=false;
-        hhtpOrder = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_productid);
+        isProductList=false;
+        strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_productid);
         break;
       }
     }
     
-    if(string.IsNullOrEmpty(hhtpOrder)){
+    if(string.IsNullOrEmpty(strUrl)){
  BELNELIOEncrypte.DebugLog("ZendeRix:不需要重购的渠道" );
     }else{
-     ZendeRixTools.Instance.StartWWWW(hhtpOrder, (ZendeRixTools.ReadWWW)(strJson =>
+     ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW)(strJson =>
      {
       if (strJson == "-1")
       {
@@ -652,7 +652,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
         JsonData jsonData = JsonMapper.ToObject(strJson);
         if (ZendeRixTools.isJsonDataContainskey(jsonData, "order_id") && jsonData["result"].ToString() == "success")
         {
-          if(iSProductList){
+          if(isProductList){
             if (ZendeRixTools.isJsonDataContainskey(jsonData, "list"))
             {
               strInfo = jsonData["list"].ToString();
@@ -672,7 +672,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
           BELNELIOEncrypte.DebugLog("ZendeRix:重购申请信息失败:" + strJson);
         }
       }
-      cb(strInfo,iSProductList);
+      cb(strInfo,isProductList);
     }));}
   }
 
@@ -693,17 +693,17 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     ZendeRixTools.Instance.UpdateGameDataInfoToken("callbackurl", m_strPayCallBackUrl);
     ZendeRixTools.Instance.UpdateGameDataInfoToken("custom", strcustom);
     ZendeRixTools.Instance.UpdateGameDataInfoToken("param", strParam);
-    string hhtpOrder = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_nCreateOrder);
+    string strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_nCreateOrder);
     string strSevParam = "";
     string strOrder = "";
     string strMoney = "";
-    ZendeRixTools.Instance.StartWWWW(hhtpOrder, (ZendeRixTools.ReadWWW)(PayOrder =>
+    ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW)(strOrderJson =>
     {
-      if (PayOrder == "-1")
+      if (strOrderJson == "-1")
       {
         if (this.m_onPay != null)
         {
-          BELNELIOEncrypte.DebugLog("ZendeRix:服务器创建订单失败:" + PayOrder);
+          BELNELIOEncrypte.DebugLog("ZendeRix:服务器创建订单失败:" + strOrderJson);
           TortaDorPayData info = new TortaDorPayData();
           info.m_eErrorCode = eResultInfo.Result_Create_Order_Fail;
           info.m_strErrorInfo = "创建订单号失败";
@@ -712,10 +712,10 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
       }
       else
       {
-        JsonData jsonData = JsonMapper.ToObject(PayOrder);
-        bool flag = ZendeRixTools.isJsonDataContainskey(jsonData, "result");
-        BELNELIOEncrypte.DebugLog("Payjson:" + PayOrder);
-        if (flag)
+        JsonData jsonData = JsonMapper.ToObject(strOrderJson);
+        bool isResult = ZendeRixTools.isJsonDataContainskey(jsonData, "result");
+        BELNELIOEncrypte.DebugLog("Payjson:" + strOrderJson);
+        if (isResult)
         {
           if (jsonData["result"].ToString() == "success")
           {
@@ -736,7 +736,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
         }
         else
         {
-          BELNELIOEncrypte.DebugLog("ZendeRix:服务器创建订单失败:" + PayOrder);
+          BELNELIOEncrypte.DebugLog("ZendeRix:服务器创建订单失败:" + strOrderJson);
           cb.Invoke(strOrder,strSevParam,strMoney);
         }
       }
