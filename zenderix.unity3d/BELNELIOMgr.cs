@@ -31,7 +31,7 @@ BELNELIO m_BELNELIO = null;
   private string m_strUUID = "";
   private string m_strLoginType = "";
   private bool m_isShowGuestBind = true;
-  private TortaDorTokenData m_infoTemp = (TortaDorTokenData) null;
+  private TortaDorTokenData m_infoTemp = null;
   public BELNELIOMgr.OnLoginCallBackHandler m_onLogin;
   public BELNELIOMgr.OnLoginBindAccount m_onSetAccountBind;
   public BELNELIOMgr.OnSwitchAccountCallBackHandler m_onSwitchAccount;
@@ -42,7 +42,7 @@ BELNELIO m_BELNELIO = null;
     BELNELIOEncrypte.SetIsShowDebugLog(isDebug);
     List<GameData> listBELNELIOGameData = ZendeRixTools.Instance.GetBELNELIOGameDataList(isEncryConfig);
     if (listBELNELIOGameData == null || listBELNELIOGameData.Count == 0)
-      Debug.LogError((object) "ZendeRix:GameData没有配置渠道信息");
+      Debug.LogError("ZendeRix:GameData没有配置渠道信息");
     else {
       string playerLoginType = ZendeRixTools.Instance.GetPlayerLoginType();
       if (string.IsNullOrEmpty(playerLoginType))
@@ -82,13 +82,13 @@ BELNELIO m_BELNELIO = null;
     this.m_eHttpCallBack = HttpType.m_nLogin;
     if (DicLoginData.Count <= 0)
     {
-      Debug.LogError((object) "ZendeRix:没有填入登录类型字段0.自动；1.QQ；2.WX；3.游客");
+      Debug.LogError("ZendeRix:没有填入登录类型字段0.自动；1.QQ；2.WX；3.游客");
     }
     else
     {
       if (!DicLoginData.ContainsKey(eLoginInfo.Login_Type))
       {
-        Debug.LogError((object) "ZendeRix:没有填入登录类型字段Login_Type");
+        Debug.LogError("ZendeRix:没有填入登录类型字段Login_Type");
       }
       else
       {
@@ -103,12 +103,11 @@ BELNELIO m_BELNELIO = null;
         {
           if (string.IsNullOrEmpty(strDebugOpenID))
           {
-            Debug.LogError((object) "ZendeRix:不要输入字符串为空的openid呗");
+            Debug.LogError("ZendeRix:不要输入字符串为空的openid呗");
           }
           else
           {
-            string str = "1;1;" + strDebugOpenID;
-            this.LoginCallBack(str);
+            this.LoginCallBack("1;1;" + strDebugOpenID);
           }
         }
         else
@@ -118,7 +117,7 @@ BELNELIO m_BELNELIO = null;
           if (DicLoginData.Count > 0)
           {
             foreach (eLoginInfo key in DicLoginData.Keys)
-              jsonData[key.ToString()] = (JsonData) DicLoginData[key];
+              jsonData[key.ToString()] = DicLoginData[key];
             strLoginJson = jsonData.ToJson();
           }
           BELNELIOEncrypte.DebugLog("ZendeRix:strLoginJson" + strLoginJson);
@@ -131,7 +130,7 @@ BELNELIO m_BELNELIO = null;
   private void LoginCallBack(string strInfo)
   {
     string[] strArray = strInfo.Split(';');
-    BELNELIOEncrypte.DebugLog("strLogin长度：" + (object) strArray.Length);
+    BELNELIOEncrypte.DebugLog("strLogin长度：" + strArray.Length);
     TortaDorTokenData info = new TortaDorTokenData();
     BELNELIOBindAccount BindInfo = new BELNELIOBindAccount();
     if (strArray[0] == "0")
@@ -140,7 +139,7 @@ BELNELIO m_BELNELIO = null;
       {
         info.m_eErrorCode = eResultInfo.Result_Login_SDK_Fail;
         info.m_strErrorInfo = "Cilent Login SDK Fail";
-        Debug.LogError((object) ("ZendeRix:SDK登录失败" + strInfo));
+        Debug.LogError("ZendeRix:SDK登录失败" + strInfo);
         this.m_onLogin(info);
       }
       else
@@ -149,7 +148,7 @@ BELNELIO m_BELNELIO = null;
           return;
         BindInfo.m_eErrorCode = eResultInfo.Result_Login_SDK_Fail;
         BindInfo.m_strErrorInfo = "Cilent Login SDK Fail";
-        Debug.LogError((object) ("ZendeRix:SDK登录失败" + strInfo));
+        Debug.LogError("ZendeRix:SDK登录失败" + strInfo);
         this.m_onSetAccountBind(BindInfo);
       }
     }
@@ -163,7 +162,7 @@ BELNELIO m_BELNELIO = null;
         {
           info.m_eErrorCode = eResultInfo.Result_SDK_Param;
           info.m_strErrorInfo = "SDK登录成功，SDK返回参数数量错误";
-          Debug.LogError((object) ("ZendeRix:SDK登录成功，请至少返回3个参数" + strInfo));
+          Debug.LogError("ZendeRix:SDK登录成功，请至少返回3个参数" + strInfo);
           this.m_onLogin(info);
         }
         else
@@ -172,7 +171,7 @@ BELNELIO m_BELNELIO = null;
             return;
           BindInfo.m_eErrorCode = eResultInfo.Result_SDK_Param;
           BindInfo.m_strErrorInfo = "SDK登录成功，SDK返回参数数量错误";
-          Debug.LogError((object) ("ZendeRix:SDK登录失败" + strInfo));
+          Debug.LogError("ZendeRix:SDK登录失败" + strInfo);
           this.m_onSetAccountBind(BindInfo);
         }
       }
@@ -219,7 +218,7 @@ BELNELIO m_BELNELIO = null;
         ZendeRixTools.Instance.UpdateGameDataInfoToken("param", strParam);
         BELNELIOEncrypte.DebugLog("ZendeRix:绑定当前的Token");
         string strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(this.m_eHttpCallBack);
-        ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW) (strJsonData =>
+        ZendeRixTools.Instance.StartWWWW(strUrl, strJsonData =>
         {
           if (this.m_eHttpCallBack == HttpType.m_nBind)
           {
@@ -242,13 +241,13 @@ BELNELIO m_BELNELIO = null;
             {
               info.m_eErrorCode = eResultInfo.Result_SDK_Timeout;
               info.m_strErrorInfo = "验证连接超时";
-              Debug.LogError((object) ("ZendeRix:登录SDK成功--验证连接超时" + strJsonData));
+              Debug.LogError("ZendeRix:登录SDK成功--验证连接超时" + strJsonData);
             }
             else if (this.m_eHttpCallBack == HttpType.m_nBind || this.m_eHttpCallBack == HttpType.m_unBind)
             {
               BindInfo.m_eErrorCode = eResultInfo.Result_SDK_Timeout;
               BindInfo.m_strErrorInfo = "验证连接超时";
-              Debug.LogError((object) ("ZendeRix:登录SDK成功--验证连接超时" + strJsonData));
+              Debug.LogError("ZendeRix:登录SDK成功--验证连接超时" + strJsonData);
             }
           }
           else
@@ -287,7 +286,7 @@ BELNELIO m_BELNELIO = null;
               {
                 info.m_eErrorCode = eResultInfo.Result_SDK_Server_Fail;
                 info.m_strErrorInfo = jsonData["result"].ToString();
-                Debug.LogError((object) ("ZendeRix:登录SDK成功，服务器验证返回失败" + strJsonData));
+                Debug.LogError("ZendeRix:登录SDK成功，服务器验证返回失败" + strJsonData);
               }
               else if (this.m_eHttpCallBack == HttpType.m_nBind || this.m_eHttpCallBack == HttpType.m_unBind)
               {
@@ -303,7 +302,7 @@ BELNELIO m_BELNELIO = null;
             {
               info.m_eErrorCode = eResultInfo.Result_SDK_Server_Fail;
               BindInfo.m_eErrorCode = eResultInfo.Result_SDK_Server_Fail;
-              Debug.LogError((object) ("ZendeRix:登录异常" + strJsonData + " 异常信息: " + ex.ToString()));
+              Debug.LogError("ZendeRix:登录异常" + strJsonData + " 异常信息: " + ex.ToString());
             }
           }
           if (info.m_ezbindNum == "1" && this.m_strPlayerLoginType == BELNELIOParam.m_strLoginGuest && (this.m_eHttpCallBack == HttpType.m_nLogin && this.m_isShowGuestBind))
@@ -315,7 +314,7 @@ BELNELIO m_BELNELIO = null;
           }
           else
           {
-            this.m_infoTemp = (TortaDorTokenData) null;
+            this.m_infoTemp = null;
             this.m_isShowGuestBind = true;
             if (this.m_onLogin != null && this.m_eHttpCallBack == HttpType.m_nLogin)
             {
@@ -330,7 +329,7 @@ BELNELIO m_BELNELIO = null;
               this.m_onSetAccountBind(BindInfo);
             }
           }
-        }));
+        });
       }
     }
   }
@@ -341,7 +340,7 @@ BELNELIO m_BELNELIO = null;
     {
       BELNELIOEncrypte.DebugLog("ZendeRix:游客立即玩");
       this.m_onLogin(this.m_infoTemp);
-      this.m_infoTemp = (TortaDorTokenData) null;
+      this.m_infoTemp = null;
       this.m_isShowGuestBind = true;
     }
   }
@@ -428,7 +427,7 @@ BELNELIO m_BELNELIO = null;
         if (DicPayData.Count > 0)
         {
           foreach (ePayInfo key in DicPayData.Keys)
-            jsonData[key.ToString()] = (JsonData) DicPayData[key];
+            jsonData[key.ToString()] = DicPayData[key];
           strPayJson = jsonData.ToJson();
         }
         this.m_BELNELIO.Pay(strOrder, strPayJson, strcustom, strParam, strServParam);
@@ -472,7 +471,7 @@ BELNELIO m_BELNELIO = null;
           ZendeRixTools.Instance.UpdateGameDataInfoToken("order_id", this.m_strOrderID);
           ZendeRixTools.Instance.UpdateGameDataInfoToken("param", data);
           string strUrl = ZendeRixTools.Instance.GetCurHttpInfoByType(HttpType.m_nPayInfo);
-          ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW) (strPayJson =>
+          ZendeRixTools.Instance.StartWWWW(strUrl, strPayJson =>
           {
             if (strPayJson == "-1")
             {
@@ -506,7 +505,7 @@ BELNELIO m_BELNELIO = null;
             if (this.m_onPay == null)
               return;
             this.m_onPay(info);
-          }));
+          });
         }
       }
       else
@@ -547,7 +546,7 @@ BELNELIO m_BELNELIO = null;
     if (DictExInfo.Count > 0)
     {
       foreach (eExtInfo key in DictExInfo.Keys)
-        jsonData[key.ToString()] = (JsonData) DictExInfo[key];
+        jsonData[key.ToString()] = DictExInfo[key];
       extJson = jsonData.ToJson();
     }
     this.m_BELNELIO.CreatRole(extJson);
@@ -562,7 +561,7 @@ BELNELIO m_BELNELIO = null;
     if (DictExInfo.Count > 0)
     {
       foreach (eExtInfo key in DictExInfo.Keys)
-        jsonData[key.ToString()] = (JsonData) DictExInfo[key];
+        jsonData[key.ToString()] = DictExInfo[key];
       extJson = jsonData.ToJson();
     }
     this.m_BELNELIO.EnterGame(extJson);
@@ -577,7 +576,7 @@ BELNELIO m_BELNELIO = null;
     if (DictExInfo.Count > 0)
     {
       foreach (eExtInfo key in DictExInfo.Keys)
-        jsonData[key.ToString()] = (JsonData) DictExInfo[key];
+        jsonData[key.ToString()] = DictExInfo[key];
       extJson = jsonData.ToJson();
     }
     this.m_BELNELIO.GameUpdeteLevel(extJson);
@@ -592,7 +591,7 @@ BELNELIO m_BELNELIO = null;
     if (DictExInfo.Count > 0)
     {
       foreach (eExtInfo key in DictExInfo.Keys)
-        jsonData[key.ToString()] = (JsonData) DictExInfo[key];
+        jsonData[key.ToString()] = DictExInfo[key];
       extJson = jsonData.ToJson();
     }
     this.m_BELNELIO.GameUpdateRoleName(extJson);
@@ -641,7 +640,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     if(string.IsNullOrEmpty(strUrl)){
  BELNELIOEncrypte.DebugLog("ZendeRix:不需要重购的渠道" );
     }else{
-     ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW)(strJson =>
+     ZendeRixTools.Instance.StartWWWW(strUrl, strJson =>
      {
       if (strJson == "-1")
       {
@@ -673,7 +672,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
         }
       }
       cb(strInfo,isProductList);
-    }));}
+    });}
   }
 
   private void GetPayOrderByProduct(string strProductID, bool isTransID, string strcustom, string strParam, Action<string, string,string> cb)
@@ -697,7 +696,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     string strSevParam = "";
     string strOrder = "";
     string strMoney = "";
-    ZendeRixTools.Instance.StartWWWW(strUrl, (ZendeRixTools.ReadWWW)(strOrderJson =>
+    ZendeRixTools.Instance.StartWWWW(strUrl, strOrderJson =>
     {
       if (strOrderJson == "-1")
       {
@@ -740,7 +739,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
           cb.Invoke(strOrder,strSevParam,strMoney);
         }
       }
-    }));
+    });
   }
 
   private void SetAccountBinding(string info)
@@ -749,7 +748,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     bool isBind = bool.Parse(strArray[0]);
     Dictionary<eLoginInfo, string> DicLoginData = new Dictionary<eLoginInfo, string>();
     DicLoginData.Add(eLoginInfo.Login_Type, strArray[1]);
-    this.SetAccountBinding(isBind, DicLoginData,(BELNELIOMgr.OnLoginBindAccount)null);
+    this.SetAccountBinding(isBind, DicLoginData,null);
   }
 
   public void SetBindAccountCallBack(BELNELIOMgr.OnLoginBindAccount onBindAccount)
@@ -788,7 +787,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
         if (DicLoginData.Count > 0)
         {
           foreach (eLoginInfo key in DicLoginData.Keys)
-            jsonData[key.ToString()] = (JsonData) DicLoginData[key];
+            jsonData[key.ToString()] = DicLoginData[key];
           strLoginJson = jsonData.ToJson();
         }
         this.m_BELNELIO.Login(strLoginJson);
@@ -805,7 +804,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     if (strArray[1] == "1")
     {
       BELNELIOEncrypte.DebugLog("ZendeRix set m_onLogin = null;");
-      this.m_onLogin = (BELNELIOMgr.OnLoginCallBackHandler) null;
+      this.m_onLogin = null;
     }
     BELNELIOEncrypte.DebugLog("ZendeRix GuestID:" + str);
     ZendeRixTools.Instance.SetGuestLoginIDByGuid(str);
@@ -815,13 +814,12 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
 
   private void GuestLoginUUID()
   {
-    string Guestid = Guid.NewGuid().ToString();
-    this.m_BELNELIO.GetGuestUUIDByGuid(Guestid);
+    this.m_BELNELIO.GetGuestUUIDByGuid(Guid.NewGuid().ToString());
   }
 
   private void GameCenterLogin()
   {
-    UnityEngine.Social.localUser.Authenticate((Action<bool>) this.HandleAuthenticated);
+    UnityEngine.Social.localUser.Authenticate(this.HandleAuthenticated);
   }
 
   public void HandleAuthenticated(bool isSuccess)
@@ -851,52 +849,37 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
 
   public List<string> GetBELNELIOChannelLabel()
   {
-    List<string> channelLabel = ZendeRixTools.Instance.GetBELNELIOChannelLabel();
-    return channelLabel;
+    return ZendeRixTools.Instance.GetBELNELIOChannelLabel();
   }
 
   public string GetBELNELIOChannelLabelKey()
   {
-    string channelLabelKey = ZendeRixTools.Instance.GetBELNELIOChannelLabelKey();
-
-    return channelLabelKey;
+    return ZendeRixTools.Instance.GetBELNELIOChannelLabelKey();
   }
 
   public int GetBELNELIOLoginChannelID()
   {
-    int num = 0;
-    string gameDataConfigByType = ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eLoginChannel);
-    num = int.Parse(gameDataConfigByType);
-    return num;
+    return int.Parse(ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eLoginChannel));
   }
 
   public int GetBELNELIOPayChannelID()
   {
-    int num = 0;
-    string gameDataConfigByType = ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.ePayChannel);
-  
-    num = int.Parse(gameDataConfigByType);
-    return num;
+    return int.Parse(ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.ePayChannel));
   }
 
   public string GetBELNELIOAppID()
   {
-    string gameDataConfigByType = ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eGameID);
-
-    return gameDataConfigByType;
+    return ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eGameID);
   }
 
   public string GetBELNELIOChannelAppID()
   {
-    string gameDataConfigByType = ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eApp_id);
-
-    return gameDataConfigByType;
+    return ZendeRixTools.Instance.GetGameDataConfigByType(GameDataConfig.eApp_id);
   }
 
   public string GetSDKPlatformKey()
   {
-    string channelLabel = this.m_BELNELIO.GetChannelLabel();
-    return channelLabel;
+    return this.m_BELNELIO.GetChannelLabel();
   }
 
   public string GetPlatformSDKLoginType()
@@ -919,14 +902,12 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
 
   public string GetDeviceModel()
   {
-    string deviceModel = this.m_BELNELIO.GetDeviceModel();
-    return deviceModel;
+    return this.m_BELNELIO.GetDeviceModel();
   }
 
   public string GetDeviceOS()
   {
-    string deviceOs = this.m_BELNELIO.GetDeviceOS();
-    return deviceOs;
+    return this.m_BELNELIO.GetDeviceOS();
   }
 
   public void Destory()
@@ -934,14 +915,14 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
       return;
     if (this.m_onPay != null)
-      this.m_onPay = (BELNELIOMgr.OnPayCallBackHandler) null;
+      this.m_onPay = null;
     if (this.m_onLogin != null)
-      this.m_onLogin = (BELNELIOMgr.OnLoginCallBackHandler) null;
+      this.m_onLogin = null;
     if (this.m_onSwitchAccount != null)
-      this.m_onSwitchAccount = (BELNELIOMgr.OnSwitchAccountCallBackHandler) null;
+      this.m_onSwitchAccount = null;
     if (this.m_onSetAccountBind == null)
       return;
-    this.m_onSetAccountBind = (BELNELIOMgr.OnLoginBindAccount) null;
+    this.m_onSetAccountBind = null;
   }
 
   public string GetPlayerLoginType()
@@ -955,7 +936,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     if (int.TryParse(httpType, out result))
     {
       this.m_eHttpCallBack = (HttpType) result;
-      BELNELIOEncrypte.DebugLog("SetHttpType:" + (object) this.m_eHttpCallBack);
+      BELNELIOEncrypte.DebugLog("SetHttpType:" + this.m_eHttpCallBack);
     }
     else
       BELNELIOEncrypte.DebugLog("SetHttpType:" + httpType + "is not a correct format");
