@@ -2,7 +2,7 @@ namespace zenderix.unity3d
 {
     public class BELNELIOBindAccount
     {
-        public eResultInfo m_eErrorCode = 0;
+        public eResultInfo m_eErrorCode = eResultInfo.Result_Success;
         public string m_strErrorInfo;
     };
 }

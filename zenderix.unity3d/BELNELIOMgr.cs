@@ -808,7 +808,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     }
     BELNELIOEncrypte.DebugLog("ZendeRix GuestID:" + str);
     ZendeRixTools.Instance.SetGuestLoginIDByGuid(str);
-    str = "1;1;" + str + ";;;3";
+    str = "1;1;" + str + ";;;" + BELNELIOParam.m_strLoginGuest;
     this.LoginCallBack(str);
   }
 
@@ -828,7 +828,7 @@ private void GetRestoreInfoByProductID(string strProductID,Action<string,bool> c
     if (isSuccess)
     {
       BELNELIOEncrypte.DebugLog("ZendeRix:Social.localUser.id:" + UnityEngine.Social.localUser.id);
-      str = "1;1;" + UnityEngine.Social.localUser.id + ";;;5";
+      str = "1;1;" + UnityEngine.Social.localUser.id + ";;;" + BELNELIOParam.m_strLoginGameCenter;
       BELNELIOEncrypte.DebugLog("GameCenter登录success ，请在设置里面登录GameCenter账号");
     }
     else

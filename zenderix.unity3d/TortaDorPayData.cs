@@ -1,7 +1,7 @@
 namespace zenderix.unity3d
 {
     public class TortaDorPayData  {
-        public eResultInfo m_eErrorCode = 0;
+        public eResultInfo m_eErrorCode = eResultInfo.Result_Success;
         public string m_strErrorInfo;
         public string m_strOrderID;
     };
