@@ -24,7 +24,7 @@ namespace zenderix.unity3d
 		}
     }
     //TORTADOR json data
-    internal class ListEZSDSKGameDate {
+    internal class ListBELNELIOGameData {
         public List<GameData> BELNELIO = new List<GameData>();
     }
     //TORTADOR json data
@@ -104,12 +104,12 @@ namespace zenderix.unity3d
         #region GameData 数据
         Dictionary<GameDataConfig,string > m_DictGameData  = new Dictionary<GameDataConfig, string>(); 
         string m_strGameDataConfig = null;
-        List<GameData> m_listBELNELIOGameDate = new List<GameData>();
+        List<GameData> m_listBELNELIOGameData = new List<GameData>();
         #endregion
 
         #region Json 数据
         static GameObject m_objGameObject = null;      //全局游戏对象
-        static ListEZSDSKGameDate m_lsBELNELIOGameDate = new ListEZSDSKGameDate();   //zendeRix Data整体
+        static ListBELNELIOGameData m_lsBELNELIOGameData = new ListBELNELIOGameData();   //zendeRix Data整体
         #endregion
 
         //返回 root游戏对象 （使用时，采用这个函数）
@@ -176,8 +176,8 @@ namespace zenderix.unity3d
         #region BELNELIO Data
         //获取GameData列表
         public List<GameData> GetBELNELIOGameDataList (bool isEntryConfig = true) {
-            if(m_listBELNELIOGameDate.Count > 0){
-                return m_listBELNELIOGameDate;
+            if(m_listBELNELIOGameData.Count > 0){
+                return m_listBELNELIOGameData;
             }
 
             string strPath = Application.streamingAssetsPath + "/GameData.cf";
@@ -188,28 +188,26 @@ namespace zenderix.unity3d
             string strJson = Encoding.UTF8.GetString (bytes);
 
             BELNELIOEncrypte.DebugLog ("ZendeRix:GameData.cf:" + strJson);
-            m_lsBELNELIOGameDate = JsonMapper.ToObject<ListEZSDSKGameDate> (strJson);
-            m_listBELNELIOGameDate = m_lsBELNELIOGameDate.BELNELIO;
-            return m_listBELNELIOGameDate;
+            m_lsBELNELIOGameData = JsonMapper.ToObject<ListBELNELIOGameData> (strJson);
+            m_listBELNELIOGameData = m_lsBELNELIOGameData.BELNELIO;
+            return m_listBELNELIOGameData;
         }
         #endregion
 
 
         public GameData GetBELNELIOGameDataInfoByType (string strType) {
             GameData gdata = new GameData ();
-            if (m_listBELNELIOGameDate.Count == 0) {
+            if (m_listBELNELIOGameData.Count == 0) {
                 GetBELNELIOGameDataList ();
             }
             //1,如果没有配置，默认渠道
             if (string.IsNullOrEmpty (strType) || strType == "auto") {
-                gdata = m_listBELNELIOGameDate [0];
-                return gdata;
+                return m_listBELNELIOGameData [0];
             }
 
-            for (int i = 0; i < m_listBELNELIOGameDate.Count; i++) {
-                if (strType == m_listBELNELIOGameDate [i].type) {
-                    gdata = m_listBELNELIOGameDate [i];
-                    return gdata;
+            for (int i = 0; i < m_listBELNELIOGameData.Count; i++) {
+                if (strType == m_listBELNELIOGameData [i].type) {
+                    return m_listBELNELIOGameData [i];
                 }
             }
             return gdata;
@@ -220,37 +218,37 @@ namespace zenderix.unity3d
         /// <returns>The BELNELIO channel label.类型列表</returns>
         public List<string> GetBELNELIOChannelLabel () {
             List<string> listStr = new List<string>();
-            if (m_listBELNELIOGameDate.Count == 0) {
+            if (m_listBELNELIOGameData.Count == 0) {
                 GetBELNELIOGameDataList ();
             }
-            for (int i = 0; i < m_listBELNELIOGameDate.Count; i++) {
-                listStr.Add (m_listBELNELIOGameDate [i].type);
+            for (int i = 0; i < m_listBELNELIOGameData.Count; i++) {
+                listStr.Add (m_listBELNELIOGameData [i].type);
             }
             return listStr;
 
         }
 
         public string GetBELNELIOChannelLabelKey () {
-            string m_ezsdkchannel = "";
+            string strChannel = "";
             //获取实际包含的登录方式
             List<string> listStr = GetBELNELIOChannelLabel ();
             for (int i = 0; i < listStr.Count; i++) {
                 if (listStr [i] == BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.google)) {
-                    m_ezsdkchannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.google);
+                    strChannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.google);
                     break;
                 }
                 if (listStr [i] == BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.gamecenter)) {
-                    m_ezsdkchannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.gamecenter);
+                    strChannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.gamecenter);
                     break;
                 }
                 if (listStr [i] == BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.facebook)) {
-                    m_ezsdkchannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.facebook);
+                    strChannel = BELNELIOPlatform.Instance.GetPlatfromName (ePlatformChannel.facebook);
                     break;
                 }
-                m_ezsdkchannel = listStr [0];
+                strChannel = listStr [0];
             }
-            BELNELIOEncrypte.DebugLog ("EZSDK渠道:" + m_ezsdkchannel);
-            return m_ezsdkchannel;
+            BELNELIOEncrypte.DebugLog ("EZSDK渠道:" + strChannel);
+            return strChannel;
         }
         public byte[] ReadFile (string strPath) {
             byte[] bytes = null;
@@ -313,8 +311,7 @@ namespace zenderix.unity3d
             } else {
                 strData = strValue.ToString ();
             }
-            TokenStruct token = new TokenStruct (strName, strData);
-            m_listTokenData.Add (token);
+            m_listTokenData.Add (new TokenStruct (strName, strData));
         }
 
         public string GetCurHttpInfoByType (HttpType type) {
@@ -437,19 +434,12 @@ namespace zenderix.unity3d
 
 		//Guid 游客身份Id 获取 （使用 deviceUuid）
 		public string GetGuestLoginIDByGuid(){
-			string strUUID = "";
 			//1，本地查找是否保存登录账号
-			strUUID = PlayerPrefs.GetString("BELNELIO_GusetID");
+			string strUUID = PlayerPrefs.GetString("BELNELIO_GusetID");
 			BELNELIOEncrypte.DebugLog("ZendeRix:本地保存账号=="+strUUID);
 			if(string.IsNullOrEmpty(strUUID)){
                 if (Application.platform == RuntimePlatform.Android) {
                     strUUID = GetAndroidGuestID();
-                }else if(
-                    Application.platform == RuntimePlatform.OSXPlayer
-                    || Application.platform == RuntimePlatform.OSXEditor
-                    || Application.platform == RuntimePlatform.WindowsEditor
-                    || Application.platform == RuntimePlatform.WindowsPlayer) {
-                    strUUID = System.Guid.NewGuid().ToString();
                 } else {
                     strUUID = System.Guid.NewGuid().ToString();
                 }

@@ -11,8 +11,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor,
-        OSXPlayer,
-        WindowsPlayer,
         WindowsEditor,
         IPhonePlayer,
         Android,
