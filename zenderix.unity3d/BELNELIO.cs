@@ -33,7 +33,7 @@ namespace zenderix.unity3d
 
         public abstract void CreatRole(string strJson);
 
-        public abstract void EnterGame(string strJosn);
+        public abstract void EnterGame(string strJson);
 
         public abstract void GameUpdeteLevel(string strJson);
 
@@ -107,15 +107,15 @@ namespace zenderix.unity3d
         }
 
         //字符转byte
-        public static byte[] ParseHexString(string strPHS)
+        public static byte[] ParseHexString(string strHex)
         {
-            byte[] barPHS = new byte[(int)System.Math.Ceiling(strPHS.Length / 2.0)];
-            for (int i = 0; i < barPHS.Length; i++)
+            byte[] byteHex = new byte[(int)System.Math.Ceiling(strHex.Length / 2.0)];
+            for (int i = 0; i < byteHex.Length; i++)
             {
-                string str = strPHS.Substring(i * 2, 2);
-                barPHS[i] = byte.Parse(str, System.Globalization.NumberStyles.HexNumber);
+                string str = strHex.Substring(i * 2, 2);
+                byteHex[i] = byte.Parse(str, System.Globalization.NumberStyles.HexNumber);
             }
-            return barPHS;
+            return byteHex;
         }
 
         //Int，short转化byte，中间字节序互相转化
@@ -127,9 +127,9 @@ namespace zenderix.unity3d
             }
 
             ICryptoTransform ict = m_sysAlgo.CreateEncryptor();
-            byte[] byteDecrypted = ict.TransformFinalBlock(byteData, 0, byteData.Length);
+            byte[] byteCipher = ict.TransformFinalBlock(byteData, 0, byteData.Length);
 
-            byte[] byteEncrypted = new byte[byteDecrypted.Length + nType];
+            byte[] byteEncrypted = new byte[byteCipher.Length + nType];
 
             switch (nType)
             {
@@ -144,13 +144,13 @@ namespace zenderix.unity3d
                     }
                     break;
             }
-            byteDecrypted.CopyTo(byteEncrypted, nType);
+            byteCipher.CopyTo(byteEncrypted, nType);
 
             return byteEncrypted;
         }
 
         //Int，short转化byte，中间字节序互相转化
-        public static byte[] Decrypte(byte[] byteDate, int nType)
+        public static byte[] Decrypte(byte[] byteData, int nType)
         {
             if (m_sysAlgo == null)
             {
@@ -163,19 +163,19 @@ namespace zenderix.unity3d
             {
                 case 2://sizeof(short)
                     {
-                        n = (ushort)IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(byteDate, 0));
+                        n = (ushort)IPAddress.NetworkToHostOrder((short)BitConverter.ToUInt16(byteData, 0));
                     }
                     break;
                 case 4://sizeof(int)
                     {
-                        n = (uint)IPAddress.NetworkToHostOrder((int)BitConverter.ToUInt32(byteDate, 0));
+                        n = (uint)IPAddress.NetworkToHostOrder((int)BitConverter.ToUInt32(byteData, 0));
                     }
                     break;
             };
 
             ICryptoTransform ict = m_sysAlgo.CreateDecryptor(ParseHexString(m_strKey.Substring(0, 32)), ParseHexString(m_strIV.Substring(0, 32)));
             byte[] out_byte = new byte[n];	// should be fine, PKCS/CBC 同长度， padding padded buffer will auto adjust
-            byte[] byteDecrypted = (byte[])ict.TransformFinalBlock(byteDate, nType, byteDate.Length - nType);
+            byte[] byteDecrypted = ict.TransformFinalBlock(byteData, nType, byteData.Length - nType);
             System.Array.Copy(byteDecrypted, out_byte, n);
             return out_byte;
         }

@@ -26,8 +26,7 @@ namespace zenderix.unity3d
 
         public string GetPlatfromName(ePlatformChannel name)
         {
-            int lscin = (int)name;
-            return m_strPlatformName[lscin];
+            return m_strPlatformName[(int)name];
         }
 
         public string GetGameDataKeyByLoginType(string strLoginType)

@@ -81,7 +81,7 @@ namespace zenderix.unity3d
         {
         }
 
-        public override void GetGuestUUIDByGuid(string Guid)
+        public override void GetGuestUUIDByGuid(string strGuid)
         {
         }
 
