@@ -140,7 +140,7 @@ namespace zenderix.unity3d
 				m_Socket = null;
 			}
 	
-			AddressFamily mIPType = AddressFamily.InterNetwork;
+			AddressFamily eIPType = AddressFamily.InterNetwork;
 			string newIp = "";
 
 			bool isHostAdr = true;
@@ -159,7 +159,7 @@ namespace zenderix.unity3d
 					{
 						hostadr = host.AddressList[0];
 						
-						mIPType = hostadr.AddressFamily;
+						eIPType = hostadr.AddressFamily;
 						isHostAdr = false;
 					}
 				}
@@ -170,7 +170,7 @@ namespace zenderix.unity3d
 			}
 			else
 			{
-				GetIpType(m_belnelioData.m_strAdrHostIP, m_belnelioData.m_nPort.ToString(), out newIp, out mIPType);
+				GetIpType(m_belnelioData.m_strAdrHostIP, m_belnelioData.m_nPort.ToString(), out newIp, out eIPType);
 	        }
 
 			if (isHostAdr)
@@ -186,11 +186,11 @@ namespace zenderix.unity3d
 
 			m_IPEnd = new IPEndPoint(hostadr, m_belnelioData.m_nPort);
 
-			m_Socket = new Socket(mIPType, SocketType.Dgram, ProtocolType.Udp);
+			m_Socket = new Socket(eIPType, SocketType.Dgram, ProtocolType.Udp);
 
 			if (m_Socket != null)
 			{
-				if (mIPType == AddressFamily.InterNetworkV6)
+				if (eIPType == AddressFamily.InterNetworkV6)
 				{
 					// IPv6
 					m_Socket.Bind(new IPEndPoint(IPAddress.IPv6Any, 0));
@@ -250,11 +250,7 @@ namespace zenderix.unity3d
 			AddEventType("ip", m_belnelioData.m_strIPAdress);
 
 
-			string strJsonData = GetJsonData();
-
-
-
-			SocketSendMsg(strJsonData);
+			SocketSendMsg(GetJsonData());
 		}
 
 		//-----------------------------------------------------注册数据
@@ -272,10 +268,7 @@ namespace zenderix.unity3d
 			AddEventType("mac", m_belnelioData.m_strMac);
 			AddEventType("ip", m_belnelioData.m_strIPAdress);
 
-			string strJsonData = GetJsonData();
-
-
-			SocketSendMsg(strJsonData);
+			SocketSendMsg(GetJsonData());
 		}
 
 		public void EventData(int nTime, string strRoleID, int nServerID, string strEventName, string strEventValue, string strUID, int nTimes)
@@ -294,10 +287,7 @@ namespace zenderix.unity3d
 			AddEventType("uid", strUID);
 			AddEventTypeInt("times", nTimes);
 
-			string strJsonData = GetJsonData();
-
-
-			SocketSendMsg(strJsonData);
+			SocketSendMsg(GetJsonData());
 		}
 
 		public void ClearEventType()
@@ -319,17 +309,13 @@ namespace zenderix.unity3d
 		private void AddEventType(string strName, string strValue)
 		{
 			
-			EventType curEventType = new EventType(strName, strValue);
-
-			m_listEventType.Add(curEventType);
+			m_listEventType.Add(new EventType(strName, strValue));
 		}
 
 		private void AddEventTypeInt(string strName, int nValue)
 		{
 
-			EventTypeInt curEventType = new EventTypeInt(strName, nValue);
-
-			m_listEventTypeInt.Add(curEventType);
+			m_listEventTypeInt.Add(new EventTypeInt(strName, nValue));
 		}
 
 		private List<EventType> GetListEventType()
@@ -375,16 +361,14 @@ namespace zenderix.unity3d
 
 			jSonData["data"] = dataData;
 
-			string strData = jSonData.ToJson();
-
-			return strData;
+			return jSonData.ToJson();
 		}
 
-		public void GetIpType(string strIP, string strPort, out string strNewIp, out AddressFamily mIPType)
+		public void GetIpType(string strIP, string strPort, out string strNewIp, out AddressFamily eIPType)
 		{
 			strNewIp = strIP;
 
-			mIPType = AddressFamily.InterNetwork;
+			eIPType = AddressFamily.InterNetwork;
 			try
 			{				
 				string sIpInfo = GetIPv6(strIP, strPort);
@@ -398,7 +382,7 @@ namespace zenderix.unity3d
 						if (sIpType == "ipv6")
 						{
 							strNewIp = p[0];
-							mIPType = AddressFamily.InterNetworkV6;
+							eIPType = AddressFamily.InterNetworkV6;
 						}
 					}
 				}
